@@ -42,7 +42,7 @@ public static class PlayerLoop
 
     public static void Frame(HashSet<KeyCode> keys, float mouseX, float mouseY)
     {
-        Input.Hold(keys, mouseX, mouseY);
+        (Input.before, Input.held, Input.mouseX, Input.mouseY) = (Input.held, keys, mouseX, mouseY);
         Time.time += Time.deltaTime;
         GUI.texts.Clear();
         var behaviours = GameObject.all.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
@@ -194,10 +194,8 @@ public enum KeyCode { Escape, F, LeftShift, Space, LeftControl, R, E, W, A, S, D
 
 public static class Input
 {
-    static HashSet<KeyCode> held = new(), before = new();
-    static float mouseX, mouseY;
-
-    internal static void Hold(HashSet<KeyCode> keys, float x, float y) => (before, held, mouseX, mouseY) = (held, keys, x, y);
+    internal static HashSet<KeyCode> held = new(), before = new();
+    internal static float mouseX, mouseY;
 
     public static bool GetKey(KeyCode key) => held.Contains(key);
     public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !before.Contains(key);

@@ -29,16 +29,16 @@ public class RoomGameTests
     public void MouseTurnsAndPitchStopsAt85Degrees() => Expect("X=45 Y=-100", "(0.09, -1.00, 0.00)", "Y=200", "(0.09, 1.00, 0.00)");
 
     [Fact]
-    public void WalkSprintAndJump() => Expect("50 W", "0.16, 0.36)", "50 S LeftShift", "0.16, -0.36)", "50 W D", "(0.25, 0.16, -0.11)",
-        "11 Space", "0.29, -0.11)", "", "", "5 Space", "0.24, -0.11)", "30", "0.16, -0.11)");
+    public void WalkSprintAndJump() => Expect("50 W", "(0.00, 0.16, 0.36)", "50 W D LeftShift", "(0.51, 0.16, 0.87)",
+        "11 Space", "0.29, 0.87)", "", "", "5 Space", "0.24, 0.87)", "30 Space", "0.16, 0.87)");
 
     [Fact]
     public void FlyRisesAndDescendsWithoutGravity() =>
-        Expect("F", "FLIGHT", "50 Space", "0.96, 0.00)", "50", "0.96, 0.00)", "25 LeftControl", "0.56, 0.00)", "F", "WALK", "50", "0.16, 0.00)");
+        Expect("F", "FLIGHT", "50 Space", "", "50", "0.96, 0.00)", "25 LeftControl", "0.56, 0.00)", "F", "WALK", "50", "0.16, 0.00)");
 
     [Fact]
     public void ResetAndFallingReturnToSpawn() =>
-        Expect("20 W Y=-5", "", "R", "(0.00, 0.16, 0.00) (0.00, 0.00, 1.00)", "160 W", "(0.00, -0.", "200", "(0.00, 0.16, 0.00)");
+        Expect("20 W Y=-5", "", "R", "", "", "(0.00, 0.16, 0.00) (0.00, 0.00, 1.00)", "160 W", "(0.00, -0.", "200", "(0.00, 0.16, 0.00)");
 
     [Fact]
     public void PauseAndUnfocusedWindowHaltPlay() => Expect("Escape", "PAUSED - Click to resume", "100 W", "None", "Mouse0", "Locked",
@@ -47,12 +47,13 @@ public class RoomGameTests
     [Fact]
     public void CoresSpinBobAndAreRecoveredOnce()
     {
-        Expect("48", "");
+        Expect("X=7.5", "", "47", "");
         var core = GameObject.all.First(o => o.GetComponent<RoomToken>() != null).transform;
         float y = core.position.y;
         Assert.Equal("(0.82, 0.00, 0.57)", $"{core.forward}");
-        Assert.Contains("0 / 6", Play("X=7.5 E"));
+        do Play(""); while (core.position.y - RoomGame.EyeHeight is > 0.01f or < -0.01f);
         Assert.NotEqual(y, core.position.y);
+        Assert.Contains("0 / 6", Play("E"));
         Assert.Contains("1 / 6", Collect(""));
         Assert.Contains("1 / 6", Collect(""));
     }

@@ -19,7 +19,8 @@ public static class Host
         float Mouse(string axis) => words.Where(w => w.StartsWith(axis)).Sum(w => float.Parse(w[2..]));
         var keys = Enum.GetValues<KeyCode>().Where(key => words.Contains($"{key}")).ToHashSet();
         Application.isFocused = !words.Contains("Unfocused");
-        for (int i = int.TryParse(words[0], out int frames) ? frames : 1; i > 0; i--) PlayerLoop.Frame(keys, Mouse("X="), Mouse("Y="));
+        float x = Mouse("X="), y = Mouse("Y=");
+        for (int i = int.TryParse(words[0], out int frames) ? frames : 1; i > 0; i--) PlayerLoop.Frame(keys, x, y);
         var view = GameObject.all.Select(o => o.GetComponent<RoomGame>()).First(game => game != null).view;
         return string.Join(" | ", GUI.texts.Prepend($"{view.position} {view.forward}")).Replace('\n', ' ');
     }
